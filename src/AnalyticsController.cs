@@ -255,6 +255,21 @@ public class AnalyticsController : MonoBehaviour
 	
 	public static void TrackSession (int levelSessionID, SessionState state, float time, List<RecordedAction> actions, int playCount, ObjectiveVO[] objectives = null)
 	{
+		if (ApplicationController.HasInternetConnection && _trackingSessions)
+		{
+			WWWForm form = new WWWForm ();
+			form.AddField ("clientID", GetClientID ());
+			form.AddField ("levelSessionID", levelSessionID);
+			form.AddField ("state", state.ToString ());
+			form.AddField ("time", time.ToString ());
+			form.AddField ("actions", string.Join (";", actions));
+			form.AddField ("playCount", playCount);
+			
+			if (objectives != null)
+				form.AddField ("objectives", string.Join (";", Array.ConvertAll (objectives, objective => objective.id)));
+			
+			_instance.SendForm (form);
+		}
 	}
 
 	public static string GetClientID (bool force = false)

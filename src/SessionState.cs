@@ -1,0 +1,4 @@
+/// <summary>
+/// How a level session ended.
+/// </summary>
+public enum SessionState { Complete, Restart, Quit }
