@@ -48,7 +48,8 @@ public class AnalyticsController : MonoBehaviour
 	//------------------------------
 	protected void Awake ()
 	{	
-		// Awake clears the flag, so a new instance runs Init again with its own tracking ids.
+		// Awake clears the flag, so a new instance runs Init again with its own tracking ids: here
+		// when online and analytics tracking is on, else on the first tracking call that is.
 		_init = false;
 		_instance = this;
 		
@@ -57,7 +58,8 @@ public class AnalyticsController : MonoBehaviour
 		_trackingSessions  = (sessionsInEditor  || !Application.isEditor) && (!PlayerPrefs.HasKey ("keyTrackingSessions")  || PlayerPrefs.GetInt ("keyTrackingSessions")  == 1);
 		_trackingAnalytics = (analyticsInEditor || !Application.isEditor) && (!PlayerPrefs.HasKey ("keyTrackingAnalytics") || PlayerPrefs.GetInt ("keyTrackingAnalytics") == 1);
 		
-		Init ();
+		if (ApplicationController.HasInternetConnection && _trackingAnalytics)
+			Init ();
 	}
 
 	

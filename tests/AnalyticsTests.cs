@@ -38,8 +38,12 @@ public class AnalyticsTests : GameTest
 		AnalyticsController.analyticsTrackingEnabled = false;
 		Assert.Empty (Output (() => AnalyticsController.TrackButtonEvent ("Play")));
 
-		WakeAnalytics ();
+		Assert.Empty (Output (WakeAnalytics));
 		Assert.Empty (Output (() => AnalyticsController.TrackButtonEvent ("Play")));
+
+		AnalyticsController.analyticsTrackingEnabled = true;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Assert.Empty (Output (WakeAnalytics));
 	}
 
 	[Fact]
