@@ -104,9 +104,9 @@ public static class AchievementController
 
 	private static void TestStarsComplete ()
 	{
-		// GetStars and GetTotalStars are both cast to float before dividing. A total of 0 would
-		// give Infinity or NaN.
-		float starPercent = (float)PlayerController.GetStars () / (float)DataController.GetTotalStars ();
+		// GetStars is cast to float, so the division is not rounded down. A total of 0 would give
+		// Infinity or NaN.
+		float starPercent = (float)PlayerController.GetStars () / DataController.GetTotalStars ();
 		starPercent *= 100f;
 		
 		// The key is rewritten on every call, but the analytics event fires only the first time.
